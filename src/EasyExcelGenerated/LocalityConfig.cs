@@ -1,0 +1,139 @@
+// --------------------------------------------------
+// Easy Excel for Unity
+// EasyExcelGenerated/LocalityConfig.cs
+// DON'T MODIFY MANUALLY !
+// THIS FILE WAS GENERATED AUTOMATICALLY, DO NOT EDIT.
+// --------------------------------------------------
+
+using UnityEngine;
+using System.Collections.Generic;
+using UnityEngine.Serialization;
+using EasyExcel;
+
+namespace EasyExcelGenerated
+{
+	[System.Serializable]
+	public class LocalityConfig : EasyExcel.EERowData
+	{
+		/// <summary>
+		/// ID
+		/// </summary>
+		[EasyExcel.EEKeyField()]
+		[UnityEngine.SerializeField]
+		private int _id;
+
+		/// <summary>
+		/// ID
+		/// </summary>
+		public int id
+		{
+			get 
+			{
+				return this._id;
+			}
+		}
+
+		/// <summary>
+		/// 头像
+		/// </summary>
+		[UnityEngine.SerializeField]
+		private string _head;
+
+		/// <summary>
+		/// 头像
+		/// </summary>
+		public string head
+		{
+			get 
+			{
+				return this._head;
+			}
+		}
+
+		/// <summary>
+		/// 名称
+		/// </summary>
+		[UnityEngine.SerializeField]
+		private string _name;
+
+		/// <summary>
+		/// 名称
+		/// </summary>
+		public string name
+		{
+			get 
+			{
+				return this._name;
+			}
+		}
+
+		/// <summary>
+		/// 类型
+		/// </summary>
+		[UnityEngine.SerializeField]
+		private int _type;
+
+		/// <summary>
+		/// 类型
+		/// </summary>
+		public int type
+		{
+			get 
+			{
+				return this._type;
+			}
+		}
+
+		/// <summary>
+		/// 文本
+		/// </summary>
+		[UnityEngine.SerializeField]
+		private string _content;
+
+		/// <summary>
+		/// 文本
+		/// </summary>
+		public string content
+		{
+			get 
+			{
+				return this._content;
+			}
+		}
+
+		public override void OnAfterSerialized()
+		{
+		}
+	}
+
+}
+
+namespace EasyExcelGenerated
+{
+
+	public class ChatRoomConfig_LocalityConfig_Sheet : EasyExcel.EERowDataCollection
+	{
+		[UnityEngine.SerializeField]
+		private List<EasyExcelGenerated.LocalityConfig> elements = new List<EasyExcelGenerated.LocalityConfig>();
+		public override void AddData(EasyExcel.EERowData data)
+		{
+			this.elements.Add(data as EasyExcelGenerated.LocalityConfig);
+		}
+		public override int GetDataCount()
+		{
+			return this.elements.Count;
+		}
+		public override EasyExcel.EERowData GetData(int index)
+		{
+			return this.elements[index];
+		}
+		public override void OnAfterSerialized()
+		{
+			foreach (EasyExcelGenerated.LocalityConfig element in this.elements)
+			{
+				element.OnAfterSerialized();
+			}
+		}
+	}
+
+}

@@ -1,0 +1,10 @@
+using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.UI;
+
+/// <summary>
+/// Has no members; it adds no state or handlers of its own.
+/// </summary>
+public class ScrollEvent : MonoBehaviour
+{
+}

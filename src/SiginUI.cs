@@ -1,0 +1,158 @@
+using crosstales.RTVoice;
+using EasyExcelGenerated;
+using System.Collections.Generic;
+using UnityEngine;
+using UnityEngine.UI;
+using static Welralio.AndroidControl;
+
+public class SiginUI : UIBase
+{
+    public Button btnSigin;
+    public Button btnClose;
+    public List<GameObject> list;
+    public Transform effet;
+
+    void Start()
+    {
+        btnClose.onClick.AddListener(OnClose);
+        btnSigin.onClick.AddListener(OnSigin);
+        ShowAD();
+    }
+
+    public override void Show()
+    {
+        base.Show();
+        effet.gameObject.SetActive(true);
+        UpdateUI();
+        UmengDisMgr.Instance.CountOnNumber("daily_show", null);
+        var a = Util.Singleton<AdControl>.Instance;
+        a.ShowBanner();
+    }
+    #region 点击
+
+    public void OnClose()
+    {
+        UIManager.Instance.Hide<SiginUI>();
+        HintAD();
+    }
+
+    private void OnSigin()
+    {
+        if (GameData.Instance.IsDaySigin())
+        {
+            GameManager.instance.ShowText("今日已签到！");
+        }
+        else
+        {
+            var a = Util.Singleton<AdControl>.Instance;
+            a.ShowRwAd("daily_video", () =>
+            {
+                // Rows are keyed by the next day number. After 3 check-ins, row 4 is read.
+                var k = ConfigMgr.Instance.mConfigData.Get<EasyExcelGenerated.SiginConfig>(GameData.Instance.SiginTimes + 1);
+                // On this path the check-in is recorded only when the withdrawal callback reports
+                // success. A failed withdrawal leaves the day open. The other path records the day
+                // immediately.
+                if (k.Key.Length > 1 && GameData.Instance.SiginTimes < 7)
+                {
+                    WithdrawFeedback.Instance.Withdraw(k.VideoReward, k.Key, GameData.Instance.OnLuckyWD,
+                        (b) =>
+                        {
+                            if (b)
+                            {
+                                GameData.Instance.SiginTimes += 1;
+                                GameData.Instance.SiginDataTime = GameData.Instance.loginTime.ToString();
+                                UpdateUI();
+                                OnClose();
+                            }
+                        });
+                }
+                else
+                {
+                    var win = UIManager.Instance.ShowPopUp<AcquisitionRedUI>("");
+                    // The value is in ten-thousandths, and anything under 1 becomes 0.1. So 5000
+                    // gives 0.5, which then shows as 0.1.
+                    float v = k.VideoReward / 10000f;
+                    if (v < 1)
+                    {
+                        v = 0.1f;
+                    }
+                    if (k.Key.Length > 1)
+                    {
+                        win.OnOpen(v, true);
+                    }
+                    else
+                    {
+                        win.OnOpen(v, false);
+                    }
+                    GameData.Instance.SiginTimes += 1;
+                    GameData.Instance.SiginDataTime = GameData.Instance.loginTime.ToString();
+                    UpdateUI();
+                    OnClose();
+                }
+                // Counted on both paths, before the asynchronous withdrawal has reported.
+                UmengDisMgr.Instance.CountOnNumber("daily_suc", null);
+            });
+        }
+    }
+    #endregion
+    void UpdateUI()
+    {
+        for (int i = 0; i < list.Count; i++)
+        {
+            ItemRenderer(i, list[i]);
+        }
+        // Only disables the button; nothing here enables it again.
+        if (GameData.Instance.IsDaySigin())
+        {
+            btnSigin.interactable = false;
+        }
+    }
+
+    void ItemRenderer(int id, GameObject item)
+    {
+        var siginTimes = GameData.Instance.SiginTimes;
+        // The count wraps only above 7. A count of 7 stays 7, so all seven items are masked. A
+        // count of 14 becomes 0, so none are masked.
+        if (siginTimes > 7)
+        {
+            siginTimes = siginTimes % 7;
+        }
+        item.transform.Find("imgMask").gameObject.SetActive(false);
+
+        // id is the zero-based slot. Slots after the count lose their check. The slot equal to the
+        // count gets the effect until today is signed. Earlier slots are masked.
+        if (siginTimes < id)
+        {
+            item.transform.Find("imgCheck").gameObject.SetActive(false);
+        }
+        else if (siginTimes == id)
+        {
+            if (!GameData.Instance.IsDaySigin())
+            {
+                effet.position = item.transform.position;
+            }
+        }
+        else
+        {
+            item.transform.Find("imgMask").gameObject.SetActive(true);
+        }
+    }
+
+    public override void Hide()
+    {
+        base.Hide();
+        effet.gameObject.SetActive(false);
+        var a = Util.Singleton<AdControl>.Instance;
+        a.HideBanner();
+    }
+
+    void ShowAD()
+    {
+
+    }
+
+    void HintAD()
+    {
+
+    }
+}
