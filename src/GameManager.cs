@@ -1,7 +1,6 @@
 using Crosstales.RTVoice;
 using EasyExcelGenerated;
-using SmartArtifact.EasyResourceMgrExample.Runtime;
-using Tool.Utils.Time.GameClock2;
+using static Tool.Utils.Time.GameClock2;
 using UniRx;
 using UnityEngine;
 using UnityEngine.UI;

@@ -1,4 +1,3 @@
-using Config;
 using DG.Tweening;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;

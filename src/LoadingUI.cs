@@ -1,7 +1,7 @@
 using System;
 using DG.Tweening;
 using Tool.Utils;
-using Tool.Utils.Time.GameClock2;
+using static Tool.Utils.Time.GameClock2;
 using UniRx;
 using UnityEngine;
 using UnityEngine.UI;

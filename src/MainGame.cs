@@ -1,7 +1,7 @@
 using Crosstales.RTVoice;
 using System.Collections;
 using System.Collections.Generic;
-using Tool.Utils.Time.GameClock2;
+using static Tool.Utils.Time.GameClock2;
 using UniRx;
 using UnityEngine;
 

@@ -1,4 +1,4 @@
-using Tool.Utils.Time.GameClock2;
+using static Tool.Utils.Time.GameClock2;
 using UnityEngine;
 using UnityEngine.UI;
 

@@ -1,8 +1,6 @@
-using crosstales.RTVoice;
 using UniRx;
 using UnityEngine;
 using UnityEngine.UI;
-using static Welralio.AndroidControl;
 
 public class SettingUI : UIBase
 {

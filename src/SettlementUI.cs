@@ -3,7 +3,6 @@ using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
-using static Welralio.AndroidControl;
 
 public class SettlementUI : UIBase
 {

@@ -1,9 +1,7 @@
-using crosstales.RTVoice;
 using EasyExcelGenerated;
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
-using static Welralio.AndroidControl;
 
 public class SiginUI : UIBase
 {

@@ -1,11 +1,9 @@
-using crosstales.RTVoice;
 using DG.Tweening;
 using System;
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
 using UnityEngine.U2D;
-using static Welralio.AndroidControl;
 
 public class SpellLuckUI : UIBase
 {

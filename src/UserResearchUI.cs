@@ -1,4 +1,3 @@
-using crosstales.RTVoice;
 using DG.Tweening;
 using UnityEngine;
 using UnityEngine.UI;

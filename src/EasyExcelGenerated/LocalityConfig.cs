@@ -7,7 +7,6 @@
 
 using UnityEngine;
 using System.Collections.Generic;
-using UnityEngine.Serialization;
 using EasyExcel;
 
 namespace EasyExcelGenerated
