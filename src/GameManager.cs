@@ -106,16 +106,17 @@ public class GameManager : MonoBehaviour
         {
             if (a)
             {
+                UIManager.Instance.Hide<ReconnectUI>();
                 // Success can fire again after a reconnect. The guard makes one-time setup and the
-                // first question happen only once, while the reconnect popup below is still hidden
-                // on each success.
+                // first question happen only once, while the reconnect popup above is hidden on
+                // each success.
                 if (!isInitData) //判断游戏是不是第一次加载
                 {                                   
                     isInitData = true;
                     WeChatContral.Instance.mInit();
                     GameData.Instance.OnInit();
                     PiggyBankData.Instance.InitData();//判断存钱罐小玩具是否开启，是否合成
-                    // Returning here also skips hiding ReconnectUI below, and no question is sent.
+                    // Returning here sends no question.
                     if (GameData.Instance.NewReward == 0)
                         return;
                     if (GameData.Instance.NewResearch == 0)
@@ -123,7 +124,6 @@ public class GameManager : MonoBehaviour
                     // The first question comes 1.5 s after initial data arrives.
                     Observable.Timer(TimeSpan.FromSeconds(1.5)).Subscribe(b => SendTopic());//启动游戏直接发题
                 }
-                UIManager.Instance.Hide<ReconnectUI>();
             }
         });
     }

@@ -29,5 +29,21 @@ namespace Game.Tests
                 Assert.Contains("ad: splash", again.Run("wait 2"));
             }
         }
+
+        [Fact]
+        public void WithTheServerDownReconnectAsksAgainAndHidesOnceItAnswers()
+        {
+            int port = GameServer.FreePort();
+            using var game = new GameSession(port);
+            var down = game.Show("wait 1");
+            Assert.Contains("ReconnectUI/btnReconnect [button]", down);
+            Assert.Contains("== LoadingUI", down);
+            var again = game.Show("tap ReconnectUI/btnReconnect");
+            Assert.Contains("ReconnectUI/btnReconnect [button]", again);
+            using var server = new GameServer(port);
+            var up = game.Show("tap ReconnectUI/btnReconnect", "wait 2");
+            Assert.DoesNotContain("== ReconnectUI", up);
+            Assert.Contains("MainUI/answer/txtProblem: 一年共有多少天?", up);
+        }
     }
 }

@@ -91,6 +91,7 @@ namespace Tool.Utils.Time
 
         public void StartAutoReckon()
         {
+            NowTimeStamp = ServerDateTime.Value.DateTimeToTimeStampOnMillisecons();
             mClockThread = new Thread(AutoRunTime);
             mClockThread.Start();
         }
@@ -102,7 +103,6 @@ namespace Tool.Utils.Time
         /// </summary>
         void AutoRunTime()
         {
-            NowTimeStamp = ServerDateTime.Value.DateTimeToTimeStampOnMillisecons();
             while (true)
             {
                 Thread.Sleep(1000);
