@@ -11,7 +11,7 @@ public class HorseRun : MonoBehaviour
     List<Tween> tweens;
     System.Random random;
     List<float> ranlist = new List<float> { 0.3f, 0.5f, 1f ,100};
-    private void Start()
+    private void Awake()
     {
         pos = new List<Vector3>();
 

@@ -145,6 +145,9 @@ namespace Game.Tests
             return read.Substring(0, read.LastIndexOf("unknown command: ", StringComparison.Ordinal));
         }
 
+        /// <summary>Whether the game ends by itself within the patience.</summary>
+        public bool Ended => process.WaitForExit(Patience);
+
         /// <summary>Quits the game; it must end cleanly, without an error reported.</summary>
         public void Dispose()
         {
