@@ -156,10 +156,10 @@ public class GameData
             }
 
             DateTime lastLoginTime = localData.lastLoginTime;
-            // When this fires, the daily counters are cleared: today's answer count, lucky
-            // withdrawals and event5. Deleting the two PlayerPrefs keys makes SpellLuckTimes and
-            // WealthGodTimes read their default of 20 again.
-            if (lastLoginTime.Year > loginTime.Year || lastLoginTime.Month > loginTime.Month ||  lastLoginTime.Day > loginTime.Day)
+            // On the first launch on a later day than the last launch, the daily counters are
+            // cleared: today's answer count, lucky withdrawals and event5. Deleting the two
+            // PlayerPrefs keys makes SpellLuckTimes and WealthGodTimes read their default of 20 again.
+            if (loginTime.Date > lastLoginTime.Date)
             {
                 DayHaveAnswer = 0;
                 localData.luckyWithdrawTimes = 0;
@@ -177,6 +177,7 @@ public class GameData
         }
 
         // Saves at once so a freshly created or reset record is on disk before anything else runs.
+        localData.lastLoginTime = loginTime;
         SaveData();
         UpdateAnswerConfig();
         GetDrawConfig();

@@ -92,7 +92,7 @@ public class PiggyBankData
     public int GetPigIcon()
     {
         PiggyBankSection section = GetSection();
-        for (int i = 0; i < section.pigIcon.Length; i++)
+        for (int i = 0; i < section.pigIcon.Length && !IsFull; i++)
         {
             if (pigData.deposit >= section.min[i] && pigData.deposit <= section.max[i])
             {

@@ -16,7 +16,7 @@ public class TopUI : UIBase
     Tween tween1;
     Tween tween2;
 
-    void Start()
+    public override void Awake()
     {
         textHint.gameObject.SetActive(false);
         txtHintPos = textHint.position;
