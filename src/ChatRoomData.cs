@@ -66,10 +66,10 @@ public class ChatRoomData
                 AddOneSystemMes();
             }
         }
-        else
+        else if (data.isGuide)
         {
-            // Timed red envelopes start only when saved data already existed, so a first run with
-            // no history posts none.
+            // Timed red envelopes start here only when the saved guide is done; until then
+            // RobRedUI starts them when the guide's envelope is taken.
             StartSendRed();
         }
         // Saves in both branches, so a freshly built history is stored immediately.

@@ -66,6 +66,13 @@ public class ChatRoomUI : UIBase
         }
     }
 
+    public override void Show()
+    {
+        base.Show();
+        // A reopened hall reads the groups again (Start reads them the first time).
+        UpdateUI();
+    }
+
     public void UpdateUI()
     {
         //初次引导
@@ -183,5 +190,9 @@ public class ChatRoomUI : UIBase
     private void OnBack()
     {
         UIManager.Instance.Hide<ChatRoomUI>();
+        if (ChatRoomData.Instance.data.isGuide == false)
+        {
+            UIManager.Instance.Hide<UIGuidePanel>();
+        }
     }
 }

@@ -79,7 +79,11 @@ public class ChatUI : UIBase
             // The first visit opens on a red envelope, as the hall's guide promised.
             if (!data.isGuide && !data.localityRecord.Exists(x => x.type == 3 && !x.isGet))
             {
-                ChatRoomData.Instance.GetRandomRed();
+                // OpenUI shows the guide's envelope as the welfare officer's, so it is stored as his.
+                var guideRed = ChatRoomData.Instance.GetRandomRed();
+                guideRed.name = "红包福利官";
+                guideRed.head = "本地群头像 (0)";
+                ChatRoomData.Instance.SavaData();
             }
             for (int i = 0; i < data.localityRecord.Count; i++)
             {
@@ -122,15 +126,13 @@ public class ChatUI : UIBase
         familyTick = 0;
         int next = data.familyPro + 1;
         ChatRoomData.Instance.SendMess(next);
-        if (next < ChatRoomData.Instance.familyConfigs.Count)
-        {
-            AddFamily(next);
-        }
+        AddFamily(next);
         if (data.familyPro == 0)
         {
             // The story has reached its end and starts over, its red envelopes with it.
             data.familyRedRecord.Clear();
             ChatRoomData.Instance.SavaData();
+            AddFamily(0);
         }
     }
 
@@ -158,7 +160,7 @@ public class ChatUI : UIBase
         {
             content = "【任务主线卡】" + content;
         }
-        AddMessage(name, head, content, config.name.Contains("XXX") ? enumChatMessageType.MessageRight : enumChatMessageType.MessageLeft);
+        AddMessage(name, head, content, enumChatMessageType.MessageLeft);
     }
 
     void AddLocality(FamilyChatRecord record, int index)
@@ -230,6 +232,8 @@ public class ChatUI : UIBase
         item.text = text;
         item.time = DateTime.Now;
         item.gameObject = Instantiate(template.gameObject, Content);
+        // Each row gets its own name (red3: the fourth row), so that each can be told and tapped.
+        item.gameObject.name = template.name + items.Count;
         item.gameObject.SetActive(true);
         items.Add(item);
         return item;

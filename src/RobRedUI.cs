@@ -100,6 +100,7 @@ public class RobRedUI : UIBase
         {
             UIManager.Instance.Hide<UIGuidePanel>();
             ChatRoomData.Instance.data.isGuide = true;
+            ChatRoomData.Instance.SavaData();
             ChatRoomData.Instance.StartSendRed();
         }
     }
