@@ -254,7 +254,7 @@ public class LuckyUI : UIBase
                     if (b)
                     {
                             GameData.Instance.UpdateLucky(true);
-                            UmengDisMgr.Instance.CountOnNumber("cjtx_tx", $"抽奖次数:{GameData.Instance.luckyTime.ToString()},提现金额:{luckyReward}");
+                            UmengDisMgr.Instance.CountOnNumber("cjtx_tx", $"抽奖次数:{GameData.Instance.LuckyTimes.ToString()},提现金额:{luckyReward}");
                     }
                     UpdateUI();
                 });
@@ -282,7 +282,7 @@ public class LuckyUI : UIBase
             }
         });
         });
-            UmengDisMgr.Instance.CountOnNumber("cjtx_cj", GameData.Instance.luckyTime.ToString());
+            UmengDisMgr.Instance.CountOnNumber("cjtx_cj", GameData.Instance.LuckyTimes.ToString());
         }, null, null);
     }
 

@@ -343,7 +343,7 @@ public class WithdrawUI : UIBase
 						 int continuous = GameData.Instance.ContinuousAnswerDays;
 						 int maxContinuous = GameData.Instance.continuousDay;
 						 int answerCount = GameData.Instance.continuousAnswer;
-						 explain = string.Format("【提现条件】：<color=red>累计登陆{0}天，每天答题{1}道</color>", maxContinuous, answerCount);
+						 explain = string.Format("【提现条件】：<color=red>连续登陆{0}天，每天答题{1}道</color>", maxContinuous, answerCount);
 						 complete = string.Format("已连续登陆天数:<color=red>{0}天，今日答题数:{1}道</color>", continuous, dayAnswerCount);
 						 float c = (float)continuous / maxContinuous;
 						 p += c * 0.1f;
