@@ -694,7 +694,7 @@ public class GameData
 
     public AnswerConfig GetAnswerConfig()
     {
-        if (answerConfigs.Count > HaveAnswer1)
+        if (answerConfigs.Count >= HaveAnswer1)
         {
             return answerConfigs[HaveAnswer1-1];
         }

@@ -361,7 +361,7 @@ public class GameManager : MonoBehaviour
     {
         // Every popup is hidden before the guide is shown.
         UIManager.Instance.HideAllPopUp();
-        if (guide == null)
+        if (guide == null || !guide.gameObject.activeSelf)
         {
             guide = UIManager.Instance.ShowPopUp<UIGuidePanel>();
         }

@@ -273,7 +273,7 @@ public class IdiomUI : MonoBehaviour
     private void TextMoveBack(Transform t)
     {
         t.GetComponent<Button>().interactable = false;
-        t.GetComponentInChildren<Text>().transform.DOScale(0, 0.5f).SetEase(Ease.InBack);
+        t.GetComponentInChildren<Text>(true).transform.DOScale(0, 0.5f).SetEase(Ease.InBack);
     }
     
     private void TextMoveOut(Transform t)

@@ -83,10 +83,10 @@ public class MainUI : UIBase
             }
             txtContinuousRight.text = string.Format("连对x<color=#ffe970><size=41>{0}</size></color>", l);
         }).AddTo(this);
-        // This sets the label straight from the stored value and clamps negatives to 0, the same
-        // way the subscription above does.
+        // The stream takes the stored value, so the label shows it (negatives as 0) and a later
+        // reset to 0 notifies.
         int c = GameData.Instance.ContinuousRight;
-        txtContinuousRight.text = string.Format("连对x<color=#ffe970><size=41>{0}</size></color>", c < 0 ? 0 : c);
+        GameData.Instance.ContinuousRightAnswer.Value = c;
         GameData.Instance.AllRightAnswers.Subscribe(l =>
         {
             SetLottery();

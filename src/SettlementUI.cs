@@ -24,8 +24,9 @@ public class SettlementUI : UIBase
     private int reviveTimes;
 
     /// <summary>
-    /// Read once in Start. inv[0] is the answered-question count from which Next presses are
-    /// counted. inv[1] is how many counted presses pay directly before a video is required.
+    /// Read at each Next press, as the settings come 4 s after launch. inv[0] is the answered-question
+    /// count from which Next presses are counted. inv[1] is how many counted presses pay directly
+    /// before a video is required.
     /// </summary>
     private int[] inv;
 
@@ -41,7 +42,6 @@ public class SettlementUI : UIBase
         btnMoreNew.onClick.AddListener(OnMoreNew);
         nextTimes = 0;
         reviveTimes = 0;
-        inv = MainGame.m_this.GetInfo("win_qthb_video");
     }
     #region 按钮事件
 
@@ -87,6 +87,7 @@ public class SettlementUI : UIBase
 
     private void OnNext()
     {
+        inv = MainGame.m_this.GetInfo("win_qthb_video");
         // With inv = {10, 2}, presses count only once 10 questions are answered. The third counted
         // press shows the video instead of paying.
         if (inv[0] <= GameData.Instance.AllHaveAnswer)

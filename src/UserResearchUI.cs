@@ -39,7 +39,7 @@ public class UserResearchUI : UIBase
             GameManager.instance.OnNext();
             GameData.Instance.NewResearch = 1;
             // The gender in this event is whatever OnBoy or OnGirl stored on the first question.
-            UmengDisMgr.Instance.CountOnPeoples("research", $"年龄:{btn.GetComponentInChildren<Text>().text}_性别:{GameData.Instance.UserGender}");
+            UmengDisMgr.Instance.CountOnPeoples("research", $"年龄:{btn.GetComponentInChildren<Text>(true).text}_性别:{GameData.Instance.UserGender}");
         };
     }
 
