@@ -49,9 +49,9 @@ namespace Game.Tests
             var mover = Bubble(true);
             var bobber = Bubble(false);
             float edge = 0, top = 0;
-            for (int i = 0; i < 100; i++)
+            for (int i = 0; i < 300; i++)
             {
-                InProcess.Seconds(0.1f);
+                Engine.Frame();
                 var p = mover.localPosition;
                 Assert.InRange(p.x, -250.01f, 250.01f);
                 Assert.InRange(p.y, -100.01f, 100.01f);
