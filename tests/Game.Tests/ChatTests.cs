@@ -10,10 +10,7 @@ namespace Game.Tests
         /// <summary>A player past the first launch, with 1.50元 and the chat's saved data if given, taps the chat button.</summary>
         internal static GameSession InHall(GameServer server, string chat = null)
         {
-            var data = GameSession.NewDataFolder();
-            File.WriteAllText(Path.Combine(data, "PlayerPrefs.json"), "{\"ints\":{\"NewReward\":1,\"NewResearch\":1,\"NewIdiomClick\":1},\"floats\":{\"RMB\":1.5},\"strings\":{}}");
-            if (chat != null) File.WriteAllText(Path.Combine(data, "chatDataKey.json"), chat);
-            var game = new GameSession(server.Port, data);
+            var game = new GameSession(server.Port, GameSession.Returning(",\"NewIdiomClick\":1", "1.5", null, ("chatDataKey", chat)));
             game.Run("wait 2", "tap MainUI/top/btnChat");
             return game;
         }

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.Diagnostics;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Net;
@@ -80,6 +81,21 @@ namespace Game.Tests
             };
             process.BeginOutputReadLine();
             process.BeginErrorReadLine();
+        }
+
+        /// <summary>
+        /// A data folder past the first launch and the research, signed in today unless told, with
+        /// these PlayerPrefs ints (",\"Key\":1..."), this balance and these saved files (key, JSON).
+        /// </summary>
+        public static string Returning(string ints = "", string rmb = "1", string signed = null, params (string key, string json)[] saved)
+        {
+            var data = NewDataFolder();
+            File.WriteAllText(Path.Combine(data, "PlayerPrefs.json"), "{\"ints\":{\"NewReward\":1,\"NewResearch\":1" + ints
+                + "},\"floats\":{\"RMB\":" + rmb + "},\"strings\":{\"SiginDataTime\":\""
+                + (signed ?? DateTime.Now.ToString(CultureInfo.InvariantCulture)) + "\"}}");
+            foreach (var (key, json) in saved)
+                if (json != null) File.WriteAllText(Path.Combine(data, key + ".json"), json);
+            return data;
         }
 
         public static string NewDataFolder()

@@ -12,11 +12,8 @@ namespace Game.Tests
         /// <summary>A player past the first launch, one right answer short of the first draw, a quiz question next.</summary>
         internal static GameSession Start(GameServer server, string ints = "", string local = null, string rmb = "1")
         {
-            var data = GameSession.NewDataFolder();
-            File.WriteAllText(Path.Combine(data, "PlayerPrefs.json"), "{\"ints\":{\"NewReward\":1,\"NewResearch\":1,\"HaveAnswer1\":1,"
-                + "\"AllHaveAnswer\":1,\"AllRightAnswer\":2,\"LuckySurplus\":1,\"LuckyWard\":3" + ints + "},\"floats\":{\"RMB\":" + rmb + "},\"strings\":{}}");
-            if (local != null) File.WriteAllText(Path.Combine(data, "localData.json"), "{\"records\":[],\"event5\":[],\"temporaryWD\":{}," + local + "}");
-            var game = new GameSession(server.Port, data);
+            var game = new GameSession(server.Port, GameSession.Returning(",\"HaveAnswer1\":1,\"AllHaveAnswer\":1,\"AllRightAnswer\":2,\"LuckySurplus\":1,\"LuckyWard\":3" + ints,
+                rmb, null, ("localData", local == null ? null : "{\"records\":[],\"event5\":[],\"temporaryWD\":{}," + local + "}")));
             game.Run("wait 2.5");
             return game;
         }

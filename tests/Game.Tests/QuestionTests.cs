@@ -1,6 +1,4 @@
 using System;
-using System.Globalization;
-using System.IO;
 using System.Linq;
 using System.Text.RegularExpressions;
 using Xunit;
@@ -14,11 +12,7 @@ namespace Game.Tests
         /// <summary>A player past the first launch and the research, signed in today, with 1 yuan and these ints.</summary>
         static GameSession Returning(GameServer server, string ints)
         {
-            var data = GameSession.NewDataFolder();
-            var today = DateTime.Now.ToString(CultureInfo.InvariantCulture);
-            File.WriteAllText(Path.Combine(data, "PlayerPrefs.json"),
-                $"{{ints:{{NewReward:1,NewResearch:1,NewLucky:1,{ints}}},floats:{{RMB:1}},strings:{{SiginDataTime:'{today}'}}}}");
-            return new GameSession(server.Port, data);
+            return new GameSession(server.Port, GameSession.Returning(",\"NewLucky\":1" + ints));
         }
 
         /// <summary>Taps the button that shows this text, then shows the screen after the commands.</summary>
@@ -62,7 +56,7 @@ namespace Game.Tests
         public void AQuizIsSpokenUntilAnsweredAndAWrongAnswerTurnsRedThenTheSettlementShowsEitherSide()
         {
             using var server = new GameServer();
-            using var game = Returning(server, "HaveAnswer1:1,AllHaveAnswer:1,ContinuousRight:2");
+            using var game = Returning(server, ",\"HaveAnswer1\":1,\"AllHaveAnswer\":1,\"ContinuousRight\":2");
             Assert.Contains("speak: 一年有几个季节？", game.Run("wait 2"));
             var quiz = game.Show();
             Assert.Contains("MainUI/answer/btnLeft [button, cannot tap]", quiz);
@@ -80,7 +74,7 @@ namespace Game.Tests
         public void NextPaysAndCountsWithInterstitialsByThePlacementAVideoPastTheCountedPressesReviveAndMore()
         {
             using var server = new GameServer();
-            using var game = Returning(server, "HaveAnswer1:4,AllHaveAnswer:5,NewIdiomClick:1,ContinuousRight:0");
+            using var game = Returning(server, ",\"HaveAnswer1\":4,\"AllHaveAnswer\":5,\"NewIdiomClick\":1,\"ContinuousRight\":0");
             Assert.Contains("right/btnNext [button]", Tap(game, game.Show("wait 3"), "竹子", "wait 2"));
             Assert.Contains("ad: interstitial win_close_half", game.Run("tap SettlementUI/right/btnNext"));
             Has(game.Show("wait 0.2"), "top/txtRmb: 1.08元", "txtLevel: 第6题", "连对x1", "txtRight: 答对:1");
@@ -106,7 +100,7 @@ namespace Game.Tests
         public void TheFirstIdiomGuidesTheFingerFillsFromTilesGivesATileBackAndLightsWholeIdioms()
         {
             using var server = new GameServer();
-            using var game = Returning(server, "HaveAnswer1:2,AllHaveAnswer:3");
+            using var game = Returning(server, ",\"HaveAnswer1\":2,\"AllHaveAnswer\":3");
             const string guide = "UIGuidePanel/hintObj/txtStr: 点击，组成第一个成语";
             Has(game.Show("wait 2.5"), "cell10..: . . [一:defult] [心:defult] [一:defult] [ :check] .", "word0/Text: 想", guide);
             Has(game.Show(Word + 0), "[一:defult] [想:wrong]", "word0 [button, cannot tap]", guide);
@@ -121,7 +115,7 @@ namespace Game.Tests
         public void AHintFlashesTheRightAnswerOrFillsTheSelectedCellAndWithNoneLeftAnInterstitialGivesThree()
         {
             using var server = new GameServer();
-            using var game = Returning(server, "HaveAnswer1:2,AllHaveAnswer:2,NewIdiomClick:1");
+            using var game = Returning(server, ",\"HaveAnswer1\":2,\"AllHaveAnswer\":2,\"NewIdiomClick\":1");
             var quiz = game.Show("wait 3");
             Assert.Contains("MainUI/btnHint/txtNum: 1", quiz);
             string right = Regex.Match(quiz, "(\\S+)/Text: 东边").Groups[1].Value;

@@ -15,12 +15,7 @@ namespace Game.Tests
         /// <summary>Starts the game on a data folder past the first launch: 1.50 on the balance, signed in today unless told.</summary>
         internal static GameSession Play(GameServer server, string ints = "", string signed = null, string localData = null, string pigData = null)
         {
-            var data = GameSession.NewDataFolder();
-            File.WriteAllText(Path.Combine(data, "PlayerPrefs.json"), "{\"ints\":{\"NewReward\":1,\"NewResearch\":1,\"NewIdiomClick\":1" + ints
-                + "},\"floats\":{\"RMB\":1.5},\"strings\":{\"SiginDataTime\":\"" + (signed ?? DateTime.Now.ToString(CultureInfo.InvariantCulture)) + "\"}}");
-            if (localData != null) File.WriteAllText(Path.Combine(data, "localData.json"), localData);
-            if (pigData != null) File.WriteAllText(Path.Combine(data, "pigData.json"), pigData);
-            var game = new GameSession(server.Port, data);
+            var game = new GameSession(server.Port, GameSession.Returning(",\"NewIdiomClick\":1" + ints, "1.5", signed, ("localData", localData), ("pigData", pigData)));
             game.Run("wait 3");
             return game;
         }

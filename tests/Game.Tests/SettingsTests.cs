@@ -1,5 +1,4 @@
 using System;
-using System.Globalization;
 using System.IO;
 using System.Text.RegularExpressions;
 using Xunit;
@@ -11,11 +10,7 @@ namespace Game.Tests
         /// <summary>A player past the guide with 1 yuan, signed in today, whose next question is the first quiz one.</summary>
         static string Returning()
         {
-            var data = GameSession.NewDataFolder();
-            File.WriteAllText(Path.Combine(data, "PlayerPrefs.json"), "{\"ints\":{\"NewReward\":1,\"NewResearch\":1,\"FirstEnter\":2,"
-                + "\"AllHaveAnswer\":1,\"HaveAnswer1\":1},\"floats\":{\"RMB\":1},\"strings\":{\"SiginDataTime\":\""
-                + DateTime.Now.ToString(CultureInfo.InvariantCulture) + "\"}}");
-            return data;
+            return GameSession.Returning(",\"FirstEnter\":2,\"AllHaveAnswer\":1,\"HaveAnswer1\":1");
         }
 
         [Fact]
