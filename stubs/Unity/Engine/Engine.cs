@@ -165,7 +165,6 @@ namespace UnityEngine
             var copy = CopyTree(source.transform, map);
             foreach (var pair in map.Where(p => p.Key is Component).ToList())
                 CopyFields((Component)pair.Key, (Component)pair.Value, map);
-            copy.localPosition = source.transform.localPosition;
             if (parent != null) copy.SetParent(parent, false);
             if (copy.gameObject.activeInHierarchy) HierarchyActiveChanged(copy.gameObject, true);
             return (T)map[original];

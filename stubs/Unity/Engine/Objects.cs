@@ -146,7 +146,7 @@ namespace UnityEngine
         }
     }
 
-    public class Transform : Component, IEnumerable
+    public class Transform : Component
     {
         internal readonly List<Transform> children = new List<Transform>();
         Transform parentTransform;
@@ -180,8 +180,6 @@ namespace UnityEngine
 
         public Transform GetChild(int index) => children[index];
 
-        public IEnumerator GetEnumerator() => children.ToList().GetEnumerator();
-
         public Transform Find(string path)
         {
             Transform t = this;
@@ -192,8 +190,6 @@ namespace UnityEngine
             }
             return t;
         }
-
-        public int GetSiblingIndex() => parentTransform == null ? 0 : parentTransform.children.IndexOf(this);
 
         public void SetSiblingIndex(int index)
         {
@@ -243,12 +239,6 @@ namespace UnityEngine
         {
             get { return m_SizeDelta; }
             set { m_SizeDelta = value; }
-        }
-
-        public Vector2 anchoredPosition
-        {
-            get { return localPosition; }
-            set { localPosition = value; }
         }
     }
 
