@@ -657,9 +657,9 @@ public class GameData
             LuckySurplus = currDrawConfig.Level;
             LuckyWard = LuckySurplus;
             // Forces AllRightAnswers to emit by stepping through a different value before settling
-            // on AllHaveAnswer.
-            AllRightAnswers.Value = AllHaveAnswer-1;
-            AllRightAnswers.Value = AllHaveAnswer;
+            // on AllRightAnswer.
+            AllRightAnswers.Value = AllRightAnswer-1;
+            AllRightAnswers.Value = AllRightAnswer;
         }
     }
 

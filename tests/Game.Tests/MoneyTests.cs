@@ -34,7 +34,8 @@ namespace Game.Tests
         public void RightAnswersFillTheTierThenTheChanceCountsDownAndExpiresIntoTheNext()
         {
             using var server = new GameServer();
-            using var game = Start(server);
+            // One of four answers wrong: the answered count runs one ahead of the right ones.
+            using var game = Start(server, ",\"AllHaveAnswer\":4,\"AllRightAnswer\":3");
             var main = GameSession.Panel(game.Show(), "MainUI");
             Assert.Contains("txtLotteryRight: 继续答对1道题可抽奖！\nMainUI/lottery/txtPro: 2/3\nMainUI/lottery/imgPro [image 67%]", main);
             // The first message of a run is hidden as TopUI starts (TopUI.Start), so the button is tapped twice.
@@ -45,7 +46,13 @@ namespace Game.Tests
             Assert.Matches("txtLotteryRight: 本次抽奖时间剩余09:5\\d", chance);
             Assert.Contains("UIGuidePanel/hintObj/txtStr: 恭喜获得抽奖机会！快去抽奖吧", chance);
             Assert.Matches("WithdrawUI/lottery/txtTime: 本次抽奖机会即将失效！剩余09:5\\d", game.Show("tap UIGuidePanel/clickGoOn", "tap MainUI/top/btnWD"));
-            Assert.Contains("txtLotteryRight: 继续答对5道题可抽奖！\nMainUI/lottery/txtPro: 0/5", game.Show("tap WithdrawUI/top/btnClose", "wait 601"));
+            var next = game.Show("tap WithdrawUI/top/btnClose", "wait 601");
+            Assert.Contains("txtLotteryRight: 继续答对5道题可抽奖！\nMainUI/lottery/txtPro: 0/5", next);
+            Assert.Contains("MainUI/lottery/txtRight: 答对:4\n", next);
+            AnswerRight(game);
+            var first = game.Show();
+            Assert.Contains("MainUI/lottery/txtRight: 答对:5\n", first);
+            Assert.Contains("MainUI/lottery/txtPro: 1/5", first);
         }
 
         [Fact]
