@@ -80,7 +80,7 @@ public class BubbleRed : MonoBehaviour
             pointx = random.Next((int)points[0], (int)points[1]);
         }
         var pos = new Vector3(pointx, pointy);
-        return areaTarget.position + pos;
+        return obj.parent.InverseTransformPoint(areaTarget.position) + pos;
     }
 
 

@@ -13,8 +13,9 @@ public static class DoTweenExtension
     public static void TextJump(this Text mtext,float oldtext, float newText, float durtion, Action onComplete)
     {
         Sequence jumpSequence = DOTween.Sequence();
-        jumpSequence.SetAutoKill(false);
-        jumpSequence.Append(DOTween.To(value => { mtext.text = value.GetFloat(1).ToString() ; }, oldtext, newText, 4));
+        jumpSequence.SetAutoKill(true);
+        jumpSequence.Append(DOTween.To(value => { mtext.text = value.GetFloat(1).ToString() ; }, oldtext, newText, durtion));
+        jumpSequence.AppendCallback(() => onComplete?.Invoke());
     }
     public static void NumberJump(int startNumber,int targetNumber,float durtion,Action<int> callbackValue)
     {

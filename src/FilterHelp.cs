@@ -26,13 +26,13 @@ public class FilterHelp : MonoBehaviour {
             filePath = "file:///" + Application.streamingAssetsPath + "/" + path;
         }
 
-        WWW www = new WWW(filePath);
+        using WWW www = new WWW(filePath);
+        while (!www.isDone) { }
         if (www.error != null)
         {
             UnityEngine.Debug.LogError("error while reading files : " + filePath);
             return "";
         }
-        while (!www.isDone) { }
         return www.text;
 
     }

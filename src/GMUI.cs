@@ -21,14 +21,14 @@ public class GMUI : UIBase
 
     private void OnVideos(string arg0)
     {
-        int videos = int.Parse(arg0);
-        GameData.Instance.AllVideos = videos;
+        if (int.TryParse(arg0, out int videos))
+            GameData.Instance.AllVideos = videos;
     }
 
     private void onEcpm(string arg0)
     {
-        int ecpm = int.Parse(arg0);
-        ConfigMgr.Instance.ecpm = ecpm;
+        if (int.TryParse(arg0, out int ecpm))
+            ConfigMgr.Instance.ecpm = ecpm;
     }
 
     private void OnChangeVideo(bool arg0)

@@ -76,6 +76,7 @@ public class GameManager : MonoBehaviour
         else if (instance != this)
         {
             Destroy(gameObject);
+            return;
         }
         DontDestroyOnLoad(gameObject);
         ConfigMgr.Instance.Init();
@@ -345,6 +346,7 @@ public class GameManager : MonoBehaviour
         guide.hintObj.transform.position = obj.transform.position + new Vector3(0, -2, 0);
         guide.txtStr.text = string.Format($"抽奖即可提现！微信秒到账！\n任意点击继续");
         // Tapping continue hides the guide through HintFinger.
+        guide.clickGoOn.GetComponent<Button>().onClick.RemoveAllListeners();
         guide.clickGoOn.GetComponent<Button>().onClick.AddListener(() =>
         {
             HintFinger();
@@ -395,6 +397,7 @@ public class GameManager : MonoBehaviour
         guide.hintObj.transform.position = new Vector3(0,obj.transform.position.y - 1.5f, 0);
         guide.StartFingerAnim(obj.transform);
         guide.txtStr.text = string.Format(str);
+        guide.clickGoOn.GetComponent<Button>().onClick.RemoveAllListeners();
         guide.clickGoOn.GetComponent<Button>().onClick.AddListener(() =>
         {
             HintFinger();

@@ -7,7 +7,8 @@ using UnityEngine.UI;
 
 /// <summary>
 /// Board controller. A cell's index is row*10+column. Horizontal neighbours are ±1 and vertical
-/// neighbours are ±10, and every scan is kept to 0..60. An idiom is a run of exactly four cells.
+/// neighbours are ±10, and every scan is kept to 0..60 and a row's scan to its row. An idiom is a
+/// run of exactly four cells.
 /// </summary>
 public class IdiomUI : MonoBehaviour
 {
@@ -87,7 +88,7 @@ public class IdiomUI : MonoBehaviour
         isWin = false;
         win = w;
         lost = l;
-        allDatas = level.itemData;
+        allDatas = new List<IdimLevel.ItemData>(level.itemData);
         // The tiles come from the blank cells themselves. Sorting by character places duplicate
         // characters on adjacent tiles, which BackOne relies on.
         wordDatas = level.itemData.FindAll(x=>x.isSloution);
@@ -325,7 +326,7 @@ public class IdiomUI : MonoBehaviour
         for (int i = 1; i < 4; i++)
         {
             var hinda = id - i;
-            if (hinda < 0 || hinda > 60)
+            if (hinda < 0 || hinda > 60 || hinda / 10 != id / 10)
             {
                 break;
             }
@@ -342,7 +343,7 @@ public class IdiomUI : MonoBehaviour
         for (int i = 1; i < 4; i++)
         {
             var hinda = id + i;
-            if (hinda < 0 || hinda > 60)
+            if (hinda < 0 || hinda > 60 || hinda / 10 != id / 10)
             {
                 break;
             }
@@ -450,7 +451,7 @@ public class IdiomUI : MonoBehaviour
         for (int i = 1; i < 4; i++)
         {
             var a = id - i;
-            if (a < 0 || a > 60)
+            if (a < 0 || a > 60 || a / 10 != id / 10)
             {
                 break;
             }
@@ -468,7 +469,7 @@ public class IdiomUI : MonoBehaviour
         for (int i = 1; i < 4; i++)
         {
             var a = id + i;
-            if (a < 0 || a > 60)
+            if (a < 0 || a > 60 || a / 10 != id / 10)
             {
                 break;
             }
@@ -574,7 +575,7 @@ public class IdiomUI : MonoBehaviour
         for (int i = 1; i < 4; i++)
         {
             var a = id - i;
-            if (a < 0 || a > 60)
+            if (a < 0 || a > 60 || a / 10 != id / 10)
             {
                 break;
             }
@@ -594,7 +595,7 @@ public class IdiomUI : MonoBehaviour
         for (int i = 1; i < 4; i++)
         {
             var a = id + i;
-            if (a < 0 || a > 60)
+            if (a < 0 || a > 60 || a / 10 != id / 10)
             {
                 break;
             }

@@ -41,7 +41,7 @@ public class MUniRxWWWRequest : MonoBehaviour
 
     IEnumerator IE_GetWWW(string url, Action<string, bool> callback)
     {
-        var request = UnityWebRequest.Get(url);
+        using var request = UnityWebRequest.Get(url);
         yield return request.SendWebRequest();
 
         // The callback runs once: error text with false on failure, body text with true on

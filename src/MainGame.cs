@@ -93,27 +93,29 @@ public class MainGame : MonoBehaviour
         yield return new WaitForSeconds(4);
         for (int i = 0; i < intIds.Count; i++)
         {
-            Util.Singleton<AdControl>.Instance.GetAdIntExtraParams(intIds[i], (info) =>
+            // The reply may come after the loop has moved on, so it keeps its own id.
+            string id = intIds[i];
+            Util.Singleton<AdControl>.Instance.GetAdIntExtraParams(id, (info) =>
             {
-                Debug.Log($"{intIds[i]}插屏信息：{info}");
+                Debug.Log($"{id}插屏信息：{info}");
                 if (info != null && info.Length > 0)
                 {
                     // Characters 0 and 2 are each read as one digit, and character 1 is skipped. A
                     // string under 3 characters, or a non-digit at those places, throws.
                     int b = int.Parse(info.Substring(0, 1));
                     int b1 = int.Parse(info.Substring(2, 1));
-                    // Add throws if the id is already stored.
-                    startDic.Add(intIds[i], b);
-                    intervaltDic.Add(intIds[i], b1);
+                    // The indexer overwrites an id that HaveIntAd has fetched already.
+                    startDic[id] = b;
+                    intervaltDic[id] = b1;
                 }
                 else
                 {
                     // An empty reply means start 0 and interval 1, so an ad is allowed at every
                     // count.
-                    startDic.Add(intIds[i], 0);
-                    intervaltDic.Add(intIds[i], 1);
+                    startDic[id] = 0;
+                    intervaltDic[id] = 1;
                 }
-                Debug.Log(intIds[i] + ":" + startDic[intIds[i]]);
+                Debug.Log(id + ":" + startDic[id]);
             });
             yield return new WaitForSeconds(0.15f);
         }

@@ -120,7 +120,8 @@ public class MainUI : UIBase
                         txtRmb.text = string.Format("{0}元", have.ToString("f2"));
                     }).OnComplete(() =>
                     {
-                        // lasthave changes only here, when a count-up completes.
+                        // lasthave is the shown balance: set here when a count-up completes, and
+                        // below when a balance is shown at once.
                         lasthave = r;
                     });
                 });
@@ -129,6 +130,7 @@ public class MainUI : UIBase
             else
             {
                 txtRmb.text = string.Format("{0}元", r.ToString("f2"));
+                lasthave = r;
             }
         }).AddTo(this);
         PiggyBankData.Instance.PigRedIconUpdate.Subscribe(p =>
@@ -478,8 +480,9 @@ public class MainUI : UIBase
 
     private void OnLeft()
     {
-        
-		GameManager.instance.OnAnswer(left);
+        // The first-launch guide question is not one of GameManager's, so it is not passed on.
+        if (GameData.Instance.NewReward != 0)
+            GameManager.instance.OnAnswer(left);
 		if (left != correct)
         {
             btnLeft.GetComponent<Image>().color = Color.red;
@@ -519,6 +522,8 @@ public class MainUI : UIBase
         txtProblem.text = "一年共有多少天?";
         btnLeft.GetComponentInChildren<Text>().text = "100天";
         btnRight.GetComponentInChildren<Text>().text = "365天";
+        left = "100天";
+        right = correct = "365天";
     }
     
 	void ShowProblem(AnswerConfig config)

@@ -17,16 +17,16 @@ namespace Game.Tests
         {
             var ints = new List<int>();
             var floats = new List<float>();
-            int done = 0;
+            int done = 0, jumped = 0;
             DoTweenExtension.NumberJump(3, 13, 1, ints.Add);
             DoTweenExtension.NumberJump(0f, 1f, 1, floats.Add);
             DoTweenExtension.NumberJump(0, 5, 1, _ => { }, () => done++);
             var text = new GameObject("t").AddComponent<Text>();
-            text.TextJump(0, 10, 1, null);
+            text.TextJump(0, 10, 1, () => jumped++);
             InProcess.Seconds(0.5f);
             Assert.InRange(ints.Last(), 4, 12);
             Assert.InRange(floats.Last(), 0.01f, 0.99f);
-            Assert.Equal(0, done);
+            Assert.Equal((0, 0), (done, jumped));
             Assert.Matches(@"^\d+(\.\d)?$", text.text);
             InProcess.Seconds(0.6f);
             Assert.Equal(3, ints.Min());
@@ -34,8 +34,7 @@ namespace Game.Tests
             Assert.Equal(1f, floats.Last());
             Assert.Equal(1, done);
             Assert.Equal(ints.OrderBy(i => i), ints);
-            InProcess.Seconds(3);
-            Assert.Equal("10", text.text);
+            Assert.Equal(("10", 1), (text.text, jumped));
         }
 
         [Fact]

@@ -60,8 +60,8 @@ namespace Game.Tests
             Assert.Equal(8, g.LuckyWard);
         }
 
-        [Fact]
-        public void AWrongCharacterShakesOnlyAFullLineAndAFullBoardWithAWrongCellLosesWithoutWinning()
+        /// <summary>An idiom board of the main view, past its guides.</summary>
+        static IdiomUI Board()
         {
             InProcess.FreshData();
             PlayerPrefs.SetInt("NewIdiomClick", 1);
@@ -73,6 +73,13 @@ namespace Game.Tests
             var ui = UnityEngine.Object.Instantiate(view).GetComponent<IdiomUI>();
             ui.gameObject.SetActive(true);
             Engine.Frame();
+            return ui;
+        }
+
+        [Fact]
+        public void AWrongCharacterShakesOnlyAFullLineAndAFullBoardWithAWrongCellLosesWithoutWinning()
+        {
+            var ui = Board();
             int won = 0, lost = 0;
             var levels = JsonConvert.DeserializeObject<List<IdimLevel>>(Resources.Load<TextAsset>("IdiomConfig/idiom").text);
             ui.ShowQuastion(levels[0], () => won++, () => lost++);
@@ -92,6 +99,27 @@ namespace Game.Tests
             InProcess.Seconds(0.05f);
             Assert.All(new[] { 23, 33, 43 }, c => Assert.True(x(c) > 0));
             Assert.Equal((0, 1), (won, lost));
+        }
+
+        [Fact]
+        public void ALineEndsAtItsRowAndALevelShownAgainKeepsItsCells()
+        {
+            var ui = Board();
+            int won = 0, lost = 0;
+            // Row 0 ends in 甲乙丙 (cells 7-9); the blank cell 10 starts row 1 and the column 一二三四 (10-40).
+            var level = JsonConvert.DeserializeObject<IdimLevel>("{\"itemData\":[{\"index\":7,\"word\":\"甲\"},{\"index\":8,\"word\":\"乙\"},{\"index\":9,\"word\":\"丙\"},"
+                + "{\"index\":10,\"word\":\"一\",\"isSloution\":true},{\"index\":20,\"word\":\"二\",\"isSloution\":true},{\"index\":30,\"word\":\"三\"},{\"index\":40,\"word\":\"四\"}]}");
+            void word(string w) => Enumerable.Range(0, 2).Select(ui.wordArea.GetChild).First(t => t.GetComponentInChildren<Text>().text == w).GetComponent<Button>().onClick.Invoke();
+            ui.ShowQuastion(level, () => won++, () => lost++);
+            word("二");
+            InProcess.Seconds(0.05f);
+            Assert.Equal(0, ui.idiomArea.GetChild(7).localPosition.x);
+            InProcess.Seconds(0.5f);
+            ui.ShowQuastion(level, () => won++, () => lost++);
+            word("一");
+            Assert.Equal("defult", ui.idiomArea.GetChild(7).GetComponent<Image>().sprite.name);
+            word("二");
+            Assert.Equal((1, 0), (won, lost));
         }
     }
 }

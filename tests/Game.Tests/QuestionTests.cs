@@ -40,6 +40,7 @@ namespace Game.Tests
             var finger = game.Show("tap NewGuide1UI/btnClose");
             Assert.DoesNotContain("== NewGuide1UI", finger);
             Assert.Contains("UIGuidePanel/finger/Text", finger);
+            Assert.Contains("MainUI/answer/btnLeft [button, cannot tap] [image red]", game.Show("tap MainUI/answer/btnLeft"));
             Assert.Contains("SettlementUI/right/txtAdd: +0.30元", game.Show("tap MainUI/answer/btnRight"));
             var research = game.Show("tap SettlementUI/right/btnMoreNew");
             Has(research, "top/txtRmb: 0.30元", "UserResearchUI/txtQustion: 您的性别是？（1/2）");

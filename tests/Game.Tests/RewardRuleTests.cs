@@ -38,6 +38,7 @@ namespace Game.Tests
             InProcess.FreshData();
             var area = new GameObject("area", typeof(RectTransform)).GetComponent<RectTransform>();
             area.sizeDelta = new Vector2(600, 300);
+            area.localPosition = new Vector3(360, 640, 0);
             Transform Bubble(bool moves)
             {
                 var go = new GameObject("bubble", typeof(RectTransform));

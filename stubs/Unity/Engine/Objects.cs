@@ -215,6 +215,8 @@ namespace UnityEngine
             set { m_LocalPosition = parentTransform == null ? value : value - parentTransform.position; }
         }
 
+        public Vector3 InverseTransformPoint(Vector3 point) => point - position;
+
         public Vector3 localScale
         {
             get { return m_LocalScale; }

@@ -234,7 +234,7 @@ namespace UnityEngine
     }
 
     /// <summary>Reads a file:// address at once, as the scripts only use it for local files.</summary>
-    public class WWW
+    public class WWW : IDisposable
     {
         public string text { get; }
         public string error { get; }
@@ -246,5 +246,8 @@ namespace UnityEngine
             try { text = File.ReadAllText(path); }
             catch (Exception e) { error = e.Message; }
         }
+
+        /// <summary>The file is read whole at once, so nothing is left to release.</summary>
+        public void Dispose() { }
     }
 }

@@ -93,11 +93,12 @@ namespace Tool.Utils.Time
         {
             NowTimeStamp = ServerDateTime.Value.DateTimeToTimeStampOnMillisecons();
             mClockThread = new Thread(AutoRunTime);
+            mClockThread.IsBackground = true;
             mClockThread.Start();
         }
 
         /// <summary>
-        /// Loops forever, adding 1000 after each one-second sleep, so 5000 becomes 6000.
+        /// Loops until the game ends, adding 1000 after each one-second sleep, so 5000 becomes 6000.
         /// Unrix_NowTimeStamp is set on this thread, so its subscribers run here and not on Unity's
         /// main thread.
         /// </summary>
