@@ -110,7 +110,7 @@ public class RobRedUI : UIBase
         base.Show();
         for (int i = 0; i < Content.childCount; i++)
         {
-            Destroy(Content.GetChild(0));
+            Destroy(Content.GetChild(i).gameObject);
         }
 
 
@@ -146,6 +146,9 @@ public class RobRedUI : UIBase
         // Sorted largest first, so row 0 gets the best tag. The player gets it only when add is
         // the top value.
         list.Sort((float x, float y) => { return y.CompareTo(x); });
+        // The player's row is the first that holds add; another share of that value is another
+        // player's.
+        int self = list.IndexOf(add);
         if (ChatRoomData.Instance.currRoomType == RoomType.Locality)
         {
             for (int i = 0; i < 5; i++)
@@ -156,8 +159,7 @@ public class RobRedUI : UIBase
                     zj = true;
                 }
 
-                // The player's row is found by value equality with add, not by position.
-                if (list[i] == add)
+                if (i == self)
                 {
                     AddItem(WeChatContral.Instance.UserName.Value, WeChatContral.Instance.UserUrl_sprite.Value, add, zj);
                 }

@@ -109,11 +109,10 @@ public class SiginUI : UIBase
     void ItemRenderer(int id, GameObject item)
     {
         var siginTimes = GameData.Instance.SiginTimes;
-        // The count wraps only above 7. A count of 7 stays 7, so all seven items are masked. A
-        // count of 14 becomes 0, so none are masked.
+        // The count wraps only above 7, into 1..7: 7 and 14 mask all seven items, 8 masks one.
         if (siginTimes > 7)
         {
-            siginTimes = siginTimes % 7;
+            siginTimes = (siginTimes - 1) % 7 + 1;
         }
         item.transform.Find("imgMask").gameObject.SetActive(false);
 

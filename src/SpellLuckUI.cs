@@ -112,9 +112,9 @@ public class SpellLuckUI : UIBase
                 if (currt >= addInv)
                 {
                     currt = 0;
-                    // The upper bound is exclusive, so min = max = 1 always adds 1. A max below
-                    // min throws ArgumentOutOfRangeException.
-                    int addValue = random.Next(min, max);
+                    // Adds min to max players, both included, so min = max = 1 always adds 1. A max
+                    // below min throws ArgumentOutOfRangeException.
+                    int addValue = random.Next(min, max + 1);
                     currPlayers += addValue;
                     if (currPlayers > maxPlayer)
                     {

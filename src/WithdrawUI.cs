@@ -36,6 +36,7 @@ public class WithdrawUI : UIBase
 	private float currRmb;
 	private bool canWD;
 	private Coroutine ie;
+	private List<Coroutine> wdCountDowns = new List<Coroutine>();
 
 	void Start()
 	{
@@ -210,17 +211,21 @@ public class WithdrawUI : UIBase
 		Dictionary<float, DateTime> temporaryWD = GameData.Instance.localData.temporaryWD;
 
 		DefultItems();
+		// The countdowns of an earlier call are stopped, so one runs for each temporary amount.
+		wdCountDowns.ForEach(StopCoroutine);
+		wdCountDowns.Clear();
 		// Walking backwards makes index 0 the last toggle switched on.
 		for (int i = wdList.Count - 1; i >= 0; i--)
 		{
 			if (i >= tglList.childCount)
 			{
-				return;
+				continue;
 			}
 
 			Transform item = tglList.GetChild(i);
 			item.gameObject.SetActive(true);
 			item.Find("Label").GetComponent<Text>().text = wdList[i] + "元";
+			item.GetComponent<Toggle>().onValueChanged.RemoveAllListeners();
 			item.GetComponent<Toggle>().onValueChanged.AddListener(GetTgl(wdList[i]));
 			item.GetComponent<Toggle>().isOn = true;
 
@@ -235,10 +240,10 @@ public class WithdrawUI : UIBase
 					item.Find("imgTag").gameObject.SetActive(true);
 					item.Find("imgTag").GetComponent<Image>().sprite = timeWD;
 
-					StartCoroutine(WithdrawCountDown(countDown, item.Find("time").Find("txtTime").GetComponent<Text>(), () =>
+					wdCountDowns.Add(StartCoroutine(WithdrawCountDown(countDown, item.Find("time").Find("txtTime").GetComponent<Text>(), () =>
 					   {
 						   GameData.Instance.CheckTemporaryWD();
-					   }));
+					   })));
 
 				}
 				else
@@ -315,9 +320,9 @@ public class WithdrawUI : UIBase
 				 explain = string.Format("【提现条件】：<color=red>满足余额{0}元</color>", rmb);
 				 complete = string.Format("当前余额:<color=red>{0}元</color>", rmbCount.ToString("f2"));
 				 // The balance ratio is capped at 1. For amounts that are not temporary, it counts
-				 // for 80%. Each day condition then adds up to 10%, but only once the previous
-				 // stage is full. For example, full balance gives 0.8, and 5 of 10 days adds 0.05,
-				 // giving 0.85, which stops before stage three.
+				 // for 80%. Each day condition then adds up to 10% (its days capped at those asked),
+				 // but only once the previous stage is full. For example, full balance gives 0.8, and
+				 // 5 of 10 days adds 0.05, giving 0.85, which stops before stage three.
 				 float p = rmbCount / rmb;
 				 p = p > 1 ? 1.0f : p;
 
@@ -335,6 +340,7 @@ public class WithdrawUI : UIBase
 						 explain = string.Format("【提现条件】：<color=red>累计登陆{0}天，每天答题{1}道</color>", maxDay, answerCount);
 						 complete = string.Format("已累计登陆天数:<color=red>{0}天，今日答题数:{1}道</color>", total, dayAnswerCount);
 						 float c = (float)total / maxDay;
+						 c = c > 1 ? 1.0f : c;
 						 p += c * 0.1f;
 					 }
 					 // @条件三 已连续登陆
@@ -346,6 +352,7 @@ public class WithdrawUI : UIBase
 						 explain = string.Format("【提现条件】：<color=red>连续登陆{0}天，每天答题{1}道</color>", maxContinuous, answerCount);
 						 complete = string.Format("已连续登陆天数:<color=red>{0}天，今日答题数:{1}道</color>", continuous, dayAnswerCount);
 						 float c = (float)continuous / maxContinuous;
+						 c = c > 1 ? 1.0f : c;
 						 p += c * 0.1f;
 					 }
 				 }

@@ -96,7 +96,7 @@ namespace Game.Tests
         public void EachAmountAsksForItsOwnConditions()
         {
             using var server = new GameServer();
-            using var game = MoneyTests.Start(server, ",\"AllRightAnswer\":6,\"TotalAnswerDays\":5,\"ContinuousAnswerDays\":30",
+            using var game = MoneyTests.Start(server, ",\"AllRightAnswer\":6,\"TotalAnswerDays\":10,\"ContinuousAnswerDays\":30",
                 $"\"temporaryWD\":{{\"10\":\"{DateTime.Now:o}\"}}", "20");
             var newcomer = game.Show("tap MainUI/lottery/btnLottery", "tap MainUI/top/btnWD", "tap WithdrawUI/btnWD");
             Assert.Contains("txtCondition: 新手专享，累计答对10道题即可领取\nWithdrawUI/explain/txtCompletePro: [当前已答对题目数]:6题\nWithdrawUI/explain/txtExplainPro: 进度:60.00%", newcomer);
