@@ -20,7 +20,7 @@ public class MUniRxWWWRequest : MonoBehaviour
         if (!mIsInited)
         {
             mIsInited = true;
-            var go = new GameObject("UnRixWWW");
+            var go = new GameObject("UniRxWWW");
             DontDestroyOnLoad(go);
             go.AddComponent<MUniRxWWWRequest>();
         }

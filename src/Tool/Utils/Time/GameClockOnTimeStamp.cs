@@ -14,7 +14,7 @@ namespace Tool.Utils.Time
     {
         bool isInit = false;
 
-        public UniRx.ReactiveProperty<double> Unrix_NowTimeStamp { get; set; } = new ReactiveProperty<double>();
+        public UniRx.ReactiveProperty<double> UniRx_NowTimeStamp { get; set; } = new ReactiveProperty<double>();
         public UniRx.ReactiveProperty<DateTime> ServerDateTime { get; set; } = new ReactiveProperty<DateTime>();
 
         public UniRx.ReactiveProperty<bool> ServerDataSuccess { get; set; } = new ReactiveProperty<bool>(false);
@@ -99,7 +99,7 @@ namespace Tool.Utils.Time
 
         /// <summary>
         /// Loops until the game ends, adding 1000 after each one-second sleep, so 5000 becomes 6000.
-        /// Unrix_NowTimeStamp is set on this thread, so its subscribers run here and not on Unity's
+        /// UniRx_NowTimeStamp is set on this thread, so its subscribers run here and not on Unity's
         /// main thread.
         /// </summary>
         void AutoRunTime()
@@ -108,7 +108,7 @@ namespace Tool.Utils.Time
             {
                 Thread.Sleep(1000);
                 NowTimeStamp += 1000;
-                Unrix_NowTimeStamp.Value = NowTimeStamp;
+                UniRx_NowTimeStamp.Value = NowTimeStamp;
             }
         }
     }
