@@ -23,16 +23,16 @@ public class ChatRoomUI : UIBase
         btnSystem.onClick.AddListener(OnSystem);
         scroll.onValueChanged.AddListener(OnMove);
 
-        GameData.Instance.GameRmb.Subscribe(_ =>
+        GameData.Instance.GameRmb.Subscribe(rmb =>
         {
-            txtRmb.text = $"{_.ToString("f2")}元";
+            txtRmb.text = $"{rmb.ToString("f2")}元";
         }).AddTo(this);
         // Balance is shown with two decimals, e.g. 3.5 becomes 3.50元.
         txtRmb.text = $"{GameData.Instance.RMB.ToString("f2")}元";
-        ChatRoomData.Instance.IsChatBack.Subscribe(_ =>
+        ChatRoomData.Instance.IsChatBack.Subscribe(isBack =>
         {
             // Only a true value refreshes the previews.
-            if (_)
+            if (isBack)
             {
                 UpdateUI();
             }

@@ -210,13 +210,13 @@ public class GameData
         List<float> temporaryWD = new List<float>();
         // Expired keys are collected first and removed in a second loop, because removing from a
         // Dictionary while enumerating its Keys throws.
-        foreach (var VARIABLE in localData.temporaryWD.Keys)
+        foreach (var rmb in localData.temporaryWD.Keys)
         {
             // An entry lives luckyTime seconds (600) from its last AddTemporary. For example, one
             // added at 12:00:00 is dropped by any check at or after 12:10:00.
-            if (localData.temporaryWD[VARIABLE] + TimeSpan.FromSeconds(luckyTime) <= DateTime.Now)
+            if (localData.temporaryWD[rmb] + TimeSpan.FromSeconds(luckyTime) <= DateTime.Now)
             {
-                temporaryWD.Add(VARIABLE); 
+                temporaryWD.Add(rmb); 
             }
         }
 
@@ -245,9 +245,9 @@ public class GameData
         }
 
         // Temporary amounts are merged into the configured ones. An equal amount appears twice.
-        foreach (var VARIABLE in localData.temporaryWD.Keys)
+        foreach (var rmb in localData.temporaryWD.Keys)
         {
-            withdrawList.Add(VARIABLE);
+            withdrawList.Add(rmb);
         }
         
         withdrawList.Sort((x,y) =>x.CompareTo(y));

@@ -245,25 +245,25 @@ public class IdiomUI : MonoBehaviour
 
     private void BackOne(int id)
     {
-        var bool_qid = answerDatas.FindIndex(x => x.index == id && x.word.Length > 0);//已经答过了
-        if (bool_qid > -1)
+        var qid = answerDatas.FindIndex(x => x.index == id && x.word.Length > 0);//已经答过了
+        if (qid > -1)
         {
             // With duplicate characters, a first matching tile still at full scale means it is
             // unused, so the hidden copy is taken to be the last match.
-            if (words[wordDatas.FindIndex(x => x.word == answerDatas[bool_qid].word)].GetComponentInChildren<Text>().transform.localScale.x > 0.5f)
+            if (words[wordDatas.FindIndex(x => x.word == answerDatas[qid].word)].GetComponentInChildren<Text>().transform.localScale.x > 0.5f)
             {
-                TextMoveOut(words[wordDatas.FindLastIndex(x => x.word == answerDatas[bool_qid].word)]);
+                TextMoveOut(words[wordDatas.FindLastIndex(x => x.word == answerDatas[qid].word)]);
             }
             else
             {
-                TextMoveOut(words[wordDatas.FindIndex(x => x.word == answerDatas[bool_qid].word)]);
+                TextMoveOut(words[wordDatas.FindIndex(x => x.word == answerDatas[qid].word)]);
 
             }
-            answerDatas[bool_qid].word = "";
-            grids[answerDatas[bool_qid].index].GetComponentInChildren<Text>().text = "";
-            grids[answerDatas[bool_qid].index].GetComponent<Image>().sprite = quastion;
+            answerDatas[qid].word = "";
+            grids[answerDatas[qid].index].GetComponentInChildren<Text>().text = "";
+            grids[answerDatas[qid].index].GetComponent<Image>().sprite = quastion;
             // Once a cell is cleared it no longer joins the shake scan.
-            wrongIndexs.Remove(answerDatas[bool_qid].index);//重新选的话 需要移除错误数据
+            wrongIndexs.Remove(answerDatas[qid].index);//重新选的话 需要移除错误数据
             if (GameData.Instance.NewIdiomRevocation == 0)
             {
                 GameManager.instance.HintFinger();
@@ -325,12 +325,12 @@ public class IdiomUI : MonoBehaviour
     {
         for (int i = 1; i < 4; i++)
         {
-            var hinda = id - i;
-            if (hinda < 0 || hinda > 60 || hinda / 10 != id / 10)
+            var neighbour = id - i;
+            if (neighbour < 0 || neighbour > 60 || neighbour / 10 != id / 10)
             {
                 break;
             }
-            var a = answerDatas.Find(x => x.index == hinda);
+            var a = answerDatas.Find(x => x.index == neighbour);
             if (a == null)
             { 
                 break;
@@ -342,12 +342,12 @@ public class IdiomUI : MonoBehaviour
         }
         for (int i = 1; i < 4; i++)
         {
-            var hinda = id + i;
-            if (hinda < 0 || hinda > 60 || hinda / 10 != id / 10)
+            var neighbour = id + i;
+            if (neighbour < 0 || neighbour > 60 || neighbour / 10 != id / 10)
             {
                 break;
             }
-            var a = answerDatas.Find(x => x.index == hinda);
+            var a = answerDatas.Find(x => x.index == neighbour);
             if (a == null)
             {
                 break;
@@ -359,12 +359,12 @@ public class IdiomUI : MonoBehaviour
         }
         for (int i = 1; i < 4; i++)
         {
-            var hinda = id - i*10;
-            if (hinda < 0 || hinda > 60)
+            var neighbour = id - i*10;
+            if (neighbour < 0 || neighbour > 60)
             {
                 break;
             }
-            var a = answerDatas.Find(x => x.index == hinda);
+            var a = answerDatas.Find(x => x.index == neighbour);
             if (a == null)
             {
                 break;
@@ -376,12 +376,12 @@ public class IdiomUI : MonoBehaviour
         }
         for (int i = 1; i < 4; i++)
         {
-            var hinda = id + i*10;
-            if (hinda < 0 || hinda > 60)
+            var neighbour = id + i*10;
+            if (neighbour < 0 || neighbour > 60)
             {
                 break;
             }
-            var a = answerDatas.Find(x => x.index == hinda);
+            var a = answerDatas.Find(x => x.index == neighbour);
             if (a == null)
             {
                 break;

@@ -153,22 +153,22 @@ public class RobRedUI : UIBase
         {
             for (int i = 0; i < 5; i++)
             {
-                bool zj = false;
+                bool isBest = false;
                 if (i == 0)
                 {
-                    zj = true;
+                    isBest = true;
                 }
 
                 if (i == self)
                 {
-                    AddItem(WeChatContral.Instance.UserName.Value, WeChatContral.Instance.UserUrl_sprite.Value, add, zj);
+                    AddItem(WeChatContral.Instance.UserName.Value, WeChatContral.Instance.UserUrl_sprite.Value, add, isBest);
                 }
                 else
                 {
                     var user = ChatRoomData.Instance.GetRandomUser();
 
                     var sprite = locality.GetSprite(user.head);
-                    AddItem(user.name, sprite, list[i], zj);
+                    AddItem(user.name, sprite, list[i], isBest);
                 }
             }
         }
@@ -226,35 +226,35 @@ public class RobRedUI : UIBase
         UpdateUI();
         imgPing.gameObject.SetActive(true);
         List<float> list = new List<float>();
-        float rndlist = 0f;
+        float share = 0f;
         for (int i = 0; i < num - 1; i++)
         {
             // Each share is below reward, with 4 decimals. For reward 1.5, Next(15000)/10000 gives
             // 0.0000 to 1.4999. After sorting, the player's add is first and gets the best tag.
-            rndlist = random.Next((int)(this.reward * 10000)) / 10000f;
+            share = random.Next((int)(this.reward * 10000)) / 10000f;
             
-            list.Add(rndlist);
+            list.Add(share);
         }
         list.Insert(0, add);
         list.Sort((float x, float y) => { return y.CompareTo(x); });
        for (int i = 0; i < num; i++)
             {
-                bool zj = false;
+                bool isBest = false;
                 if (i == 0)
                 {
-                    zj = true;
+                    isBest = true;
                 }
 
             if (list[i] == add)
             {
-                AddItem2(WeChatContral.Instance.UserName.Value, WeChatContral.Instance.UserUrl_sprite.Value, add, zj);
+                AddItem2(WeChatContral.Instance.UserName.Value, WeChatContral.Instance.UserUrl_sprite.Value, add, isBest);
             }
             else
             {
                 var user = ChatRoomData.Instance.GetRandomUser();
 
                 var sprite = locality.GetSprite(user.head);
-                AddItem2(user.name, sprite, list[i], zj);
+                AddItem2(user.name, sprite, list[i], isBest);
             }
             }       
     }
@@ -281,26 +281,26 @@ public class RobRedUI : UIBase
         }
     }
 
-    private void AddItem2(string name, Sprite head, float add, bool zj = false)
+    private void AddItem2(string name, Sprite head, float add, bool isBest = false)
     {
         var obj = GameObject.Instantiate(redItem.gameObject, Content);
         obj.transform.Find("txtName").GetComponent<Text>().text = name;
         obj.transform.Find("txtGet").GetComponent<Text>().text = add.ToString("f2") + "元";
         obj.transform.Find("head").GetComponent<Image>().sprite = head;
-        if (zj)
+        if (isBest)
         {
             obj.transform.Find("txtBest").gameObject.SetActive(true);
         }
 
         items.Add(obj.transform);
     }
-    private void AddItem(string name, Sprite head, float add, bool zj = false)
+    private void AddItem(string name, Sprite head, float add, bool isBest = false)
     {
         var obj = GameObject.Instantiate(redItem.gameObject, Content);
         obj.transform.Find("txtName").GetComponent<Text>().text = name;
         obj.transform.Find("txtGet").GetComponent<Text>().text = add.ToString("f2") + "元";
         obj.transform.Find("head").GetComponent<Image>().sprite = head;
-        if (zj)
+        if (isBest)
         {
             obj.transform.Find("txtBest").gameObject.SetActive(true);
         }

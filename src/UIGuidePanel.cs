@@ -26,10 +26,10 @@ public class UIGuidePanel : UIBase
     {
         // The finger needs its own Canvas. Override sorting at order 20 on the "UI" layer draws it
         // above lower-ordered canvases on that layer.
-        var a = finger.gameObject.GetComponent<Canvas>();
-        a.overrideSorting = true;
-        a.sortingLayerName = "UI";
-        a.sortingOrder = 20;
+        var canvas = finger.gameObject.GetComponent<Canvas>();
+        canvas.overrideSorting = true;
+        canvas.sortingLayerName = "UI";
+        canvas.sortingOrder = 20;
     }
 
     public void ShowGuideView(RectTransform rect)

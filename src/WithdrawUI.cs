@@ -89,16 +89,16 @@ public class WithdrawUI : UIBase
 	void SetLottery()
 	{
 		int max = GameData.Instance.LuckyWard;
-		// For example, max 10 and LuckySurplus 3 give surplus 7, the text "3 more", and a 0.7
+		// For example, max 10 and LuckySurplus 3 give cur 7, the text "3 more", and a 0.7
 		// fill.
-		int surplus = max - GameData.Instance.LuckySurplus;
+		int cur = max - GameData.Instance.LuckySurplus;
 		// Stop any previous countdown first so two coroutines never write txtTime at once.
 		if (ie != null)
 		{
 			StopCoroutine(ie);
 		}
 
-		if (surplus >= max)
+		if (cur >= max)
 		{
 			float cd = (float)(GameData.Instance.localData.startLuckyTime - DateTime.Now).TotalSeconds;
 
@@ -116,11 +116,11 @@ public class WithdrawUI : UIBase
 		}
 		else
 		{
-			txtTime.text = string.Format("继续猜对<color=red>{0}</color>道题可<color=red>抽奖</color>！", max - surplus);
+			txtTime.text = string.Format("继续猜对<color=red>{0}</color>道题可<color=red>抽奖</color>！", max - cur);
 			btnLucky.transform.Find("Image").GetComponent<Image>().gameObject.SetActive(false);
 		}
 
-		imgPro.fillAmount = (float)surplus / max;
+		imgPro.fillAmount = (float)cur / max;
 	}
 
 	void OnClose()
