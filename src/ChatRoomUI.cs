@@ -78,14 +78,13 @@ public class ChatRoomUI : UIBase
         //初次引导
         if (ChatRoomData.Instance.data.isGuide == false)
         {
-            UIGuidePanel _obj = UIManager.Instance.ShowPopUp<UIGuidePanel>("");
-            guide = _obj;
-            _obj.ShowGuideView(btnLocal.GetComponent<RectTransform>());
-            _obj.StartFingerAnim(btnLocal.transform);
+            guide = UIManager.Instance.ShowPopUp<UIGuidePanel>("");
+            guide.ShowGuideView(btnLocal.GetComponent<RectTransform>());
+            guide.StartFingerAnim(btnLocal.transform);
 
-            _obj.hintObj.SetActive(true);
-            _obj.hintObj.transform.position = btnLocal.transform.position + new Vector3(0f, -4f, 0f);
-            _obj.txtStr.text = $"欢迎来到<color=red><size=40>红包聊天群</size></color>，先进群<color=red><size=40>领红包</size></color>吧！";
+            guide.hintObj.SetActive(true);
+            guide.hintObj.transform.position = btnLocal.transform.position + new Vector3(0f, -4f, 0f);
+            guide.txtStr.text = $"欢迎来到<color=red><size=40>红包聊天群</size></color>，先进群<color=red><size=40>领红包</size></color>吧！";
             return;
         }
 

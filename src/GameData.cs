@@ -778,7 +778,7 @@ public class GameData
         float v_value = ecpm * (eCPMConfigs[v_item].coefficient + eCPMConfigs[v_item].constant)
                                                *  videoDampings[v_videoNum].coefficient *  withDrawDampings[v_redbag].GetNum  ;
 
-        v_value = v_value /= 10000;
+        v_value /= 10000;
 
         if (v_value > 8.8f)
         {

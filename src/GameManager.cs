@@ -82,7 +82,7 @@ public class GameManager : MonoBehaviour
         ConfigMgr.Instance.Init();
         // Height divided by width of 2 or more counts as a long phone. For example, 2340x1080
         // gives about 2.17.
-        if (((float)Screen.height / (float)Screen.width) >= 2f)
+        if (((float)Screen.height / Screen.width) >= 2f)
         {
             isLongPhone = true;
         }

@@ -40,7 +40,7 @@ public class GuideView : MonoBehaviour, ICanvasRaycastFilter
 
     public void SetDefultTransparency()
     {
-        im.color = new Color(0, 0, 0, 0.47058823529411764705882352941176f);
+        im.color = new Color(0, 0, 0, 120 / 255f);
     }
 
     public bool IsRaycastLocationValid(Vector2 sp, Camera eventCamera)

@@ -39,18 +39,17 @@ public class HorseRun : MonoBehaviour
         }
     }
     
-    DG.Tweening.TweenCallback RandmText(UnityEngine.UI.Text text)
+    TweenCallback RandmText(Text text)
     {
-        return new DG.Tweening.TweenCallback(()=> {
+        return () => {
             ChatRoomData.FamilyChatRecord record = ChatRoomData.Instance.GetRandomUser();
             float rm = ranlist[random.Next(ranlist.Count)];
             if (rm == ranlist[ranlist.Count - 1])
                 rm = random.Next(400);
 
             string name = record.name.Substring(0, 1) + "***" + record.name.Substring(record.name.Length - 1, 1);
-            string a = string.Format("恭喜<color=#ff773b>{0}</color>成功提现<color=#ff773b>{1}</color>元",name,rm);
-            text.text = a;
-        });
+            text.text = string.Format("恭喜<color=#ff773b>{0}</color>成功提现<color=#ff773b>{1}</color>元",name,rm);
+        };
        
     } 
     

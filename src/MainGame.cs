@@ -102,11 +102,11 @@ public class MainGame : MonoBehaviour
                 {
                     // Characters 0 and 2 are each read as one digit, and character 1 is skipped. A
                     // string under 3 characters, or a non-digit at those places, throws.
-                    int b = int.Parse(info.Substring(0, 1));
-                    int b1 = int.Parse(info.Substring(2, 1));
+                    int start = int.Parse(info.Substring(0, 1));
+                    int interval = int.Parse(info.Substring(2, 1));
                     // The indexer overwrites an id that HaveIntAd has fetched already.
-                    startDic[id] = b;
-                    intervaltDic[id] = b1;
+                    startDic[id] = start;
+                    intervaltDic[id] = interval;
                 }
                 else
                 {
@@ -165,10 +165,10 @@ public class MainGame : MonoBehaviour
                 UnityEngine.Debug.Log($"{id}插屏信息：{info}");
                 if (info != null && info.Length > 0)
                 {
-                    int b = int.Parse(info.Substring(0, 1));
-                    int b1 = int.Parse(info.Substring(2, 1));
-                    startDic[id] = b;
-                    intervaltDic[id] = b1;
+                    int start = int.Parse(info.Substring(0, 1));
+                    int interval = int.Parse(info.Substring(2, 1));
+                    startDic[id] = start;
+                    intervaltDic[id] = interval;
                 }
                 else
                 {

@@ -85,8 +85,7 @@ public class MainUI : UIBase
         }).AddTo(this);
         // The stream takes the stored value, so the label shows it (negatives as 0) and a later
         // reset to 0 notifies.
-        int c = GameData.Instance.ContinuousRight;
-        GameData.Instance.ContinuousRightAnswer.Value = c;
+        GameData.Instance.ContinuousRightAnswer.Value = GameData.Instance.ContinuousRight;
         GameData.Instance.AllRightAnswers.Subscribe(l =>
         {
             SetLottery();
@@ -115,7 +114,7 @@ public class MainUI : UIBase
                 Observable.Timer(System.TimeSpan.FromSeconds(1.5)).Subscribe(_ =>
                 {
                     var have = lasthave;
-                    var va = DOTween.To(() => have, x => have = x, r, 1f).OnUpdate(() =>
+                    DOTween.To(() => have, x => have = x, r, 1f).OnUpdate(() =>
                     {
                         txtRmb.text = string.Format("{0}元", have.ToString("f2"));
                     }).OnComplete(() =>
@@ -390,7 +389,7 @@ public class MainUI : UIBase
             txtPro.text = string.Format("{0}/{1}", cur, all);
             btnLottery.transform.Find("Image").GetComponent<Image>().gameObject.SetActive(false);
         }
-        imgPro.fillAmount = (float)cur / (float)all;
+        imgPro.fillAmount = (float)cur / all;
     }
 
     /// <summary>

@@ -88,16 +88,14 @@ public class OpenUI : UIBase
         }
         if (!ChatRoomData.Instance.data.isGuide)
         {
-            var guidePanel = UIManager.Instance.ShowPopUp<UIGuidePanel>();
-
-            guide = guidePanel;
+            guide = UIManager.Instance.ShowPopUp<UIGuidePanel>();
 
             // Moves the guide panel to the last sibling so it draws above this panel and the
             // finger points at btnOpen.
             guide.transform.SetSiblingIndex(guide.transform.parent.childCount - 1);
-            guidePanel.CloseGuideView();
-            guidePanel.hintObj.SetActive(false);
-            guidePanel.StartFingerAnim(btnOpen.transform);
+            guide.CloseGuideView();
+            guide.hintObj.SetActive(false);
+            guide.StartFingerAnim(btnOpen.transform);
         }
         AudioController.Play("Hongbao");
     }

@@ -201,13 +201,11 @@ public class RobRedUI : UIBase
 
         if (!ChatRoomData.Instance.data.isGuide)
         {
-            var guidePanel = UIManager.Instance.ShowPopUp<UIGuidePanel>();
-
-            guide = guidePanel;
+            guide = UIManager.Instance.ShowPopUp<UIGuidePanel>();
             guide.transform.SetSiblingIndex(guide.transform.parent.childCount - 1);
-            guidePanel.CloseGuideView();
-            guidePanel.hintObj.SetActive(false);
-            guidePanel.StartFingerAnim(btnBack.transform);
+            guide.CloseGuideView();
+            guide.hintObj.SetActive(false);
+            guide.StartFingerAnim(btnBack.transform);
         }
     }
 
@@ -262,9 +260,8 @@ public class RobRedUI : UIBase
     private void UpdateUI()
     {
 
-        var local = GameData.Instance.RMB;
         txtRedIcon.text = string.Format("{0}<size=36>元</size>", reward.ToString("f2"));
-        txtHave.text = string.Format("当前余额为{0}元", local.ToString("f2"));  
+        txtHave.text = string.Format("当前余额为{0}元", GameData.Instance.RMB.ToString("f2"));  
 
         // pigadd is kept so OnClose can apply the same amount that was displayed.
         pigadd = PiggyBankData.Instance.GetPigIcon();

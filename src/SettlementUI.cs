@@ -67,8 +67,7 @@ public class SettlementUI : UIBase
 
     private void OnRevive()
     {
-        var a = Util.Singleton<AdControl>.Instance;
-        a.ShowRwAd("revive_video", () =>
+        Util.Singleton<AdControl>.Instance.ShowRwAd("revive_video", () =>
         {
             GameManager.instance.IdiomResurgence.Value = false;
             GameManager.instance.IdiomResurgence.Value = true;
@@ -96,8 +95,7 @@ public class SettlementUI : UIBase
         }
         if (nextTimes > inv[1])
         {
-            var a = Util.Singleton<AdControl>.Instance;
-            a.ShowRwAd("win_qthb_video", () =>
+            Util.Singleton<AdControl>.Instance.ShowRwAd("win_qthb_video", () =>
             {
                 UIManager.Instance.ShowPopUp<VideoRedUI>("");
                 UIManager.Instance.Hide<SettlementUI>();
@@ -110,13 +108,12 @@ public class SettlementUI : UIBase
         else
         {
             // Pays what OnOpen set: GetVideoReward() / 4, so a reward of 2 pays 0.50.
-            GameData.Instance.RMB += defultReward / 1f;
+            GameData.Instance.RMB += defultReward;
             GameManager.instance.OnNext();
             UIManager.Instance.Hide<SettlementUI>();
             if (MainGame.m_this.HaveIntAd("win_close_half"))
             {
-                var a = Util.Singleton<AdControl>.Instance;
-                a.ShowIntAd("win_close_half");
+                Util.Singleton<AdControl>.Instance.ShowIntAd("win_close_half");
             }
             GameData.Instance.NeedShowRed.Value = false;
             GameData.Instance.NeedShowRed.Value = true;
@@ -131,8 +128,7 @@ public class SettlementUI : UIBase
     private void OnMore()
     {
         UmengDisMgr.Instance.CountOnNumber("win_extra_click", "第" + GameData.Instance.AllHaveAnswer + "题,题目Key" + GameManager.instance.qustionId);
-        var a = Util.Singleton<AdControl>.Instance;
-        a.ShowRwAd("win_hb_video", () =>
+        Util.Singleton<AdControl>.Instance.ShowRwAd("win_hb_video", () =>
         {
             UIManager.Instance.ShowPopUp<VideoRedUI>("");
             UIManager.Instance.Hide<SettlementUI>();
@@ -214,13 +210,11 @@ public class SettlementUI : UIBase
 
     public void ShowMsg()
     {
-        var a = Util.Singleton<AdControl>.Instance;
-        a.ShowMessageAd("msg", 0, 0);
+        Util.Singleton<AdControl>.Instance.ShowMessageAd("msg", 0, 0);
     }
 
     void HintMsg()
     {
-        var a = Util.Singleton<AdControl>.Instance;
-        a.HideMessageAd();
+        Util.Singleton<AdControl>.Instance.HideMessageAd();
     }
 }

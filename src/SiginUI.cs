@@ -23,8 +23,7 @@ public class SiginUI : UIBase
         effet.gameObject.SetActive(true);
         UpdateUI();
         UmengDisMgr.Instance.CountOnNumber("daily_show", null);
-        var a = Util.Singleton<AdControl>.Instance;
-        a.ShowBanner();
+        Util.Singleton<AdControl>.Instance.ShowBanner();
     }
     #region 点击
 
@@ -42,8 +41,7 @@ public class SiginUI : UIBase
         }
         else
         {
-            var a = Util.Singleton<AdControl>.Instance;
-            a.ShowRwAd("daily_video", () =>
+            Util.Singleton<AdControl>.Instance.ShowRwAd("daily_video", () =>
             {
                 // Rows are keyed by the next day number. After 3 check-ins, row 4 is read.
                 var k = ConfigMgr.Instance.mConfigData.Get<EasyExcelGenerated.SiginConfig>(GameData.Instance.SiginTimes + 1);
@@ -139,8 +137,7 @@ public class SiginUI : UIBase
     {
         base.Hide();
         effet.gameObject.SetActive(false);
-        var a = Util.Singleton<AdControl>.Instance;
-        a.HideBanner();
+        Util.Singleton<AdControl>.Instance.HideBanner();
     }
 
     void ShowAD()

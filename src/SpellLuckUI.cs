@@ -59,8 +59,7 @@ public class SpellLuckUI : UIBase
 
     private void OnOpen()
     {
-        var a = Util.Singleton<AdControl>.Instance;
-        a.ShowRwAd("psq_hb_video", () =>
+        Util.Singleton<AdControl>.Instance.ShowRwAd("psq_hb_video", () =>
         {
             var win = UIManager.Instance.ShowPopUp<RobRedUI>("");
             win.SpellLuckyOpen(currPlayers, GameData.Instance.GetVideoReward());
@@ -150,15 +149,13 @@ public class SpellLuckUI : UIBase
             btnOpen.interactable = false;
         }
         UmengDisMgr.Instance.CountOnNumber("psq_hb_show", null);
-        var a = Util.Singleton<AdControl>.Instance;
-        a.ShowBanner();
+        Util.Singleton<AdControl>.Instance.ShowBanner();
     }
 
     public override void Hide()
     {
         base.Hide();
         isOpen = false;
-        var a = Util.Singleton<AdControl>.Instance;
-        a.HideBanner();
+        Util.Singleton<AdControl>.Instance.HideBanner();
     }
 }
