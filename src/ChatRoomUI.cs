@@ -46,15 +46,15 @@ public class ChatRoomUI : UIBase
     }
 
     float invTime = 5;
-    float n;
+    float tick;
     private void Update()
     {
         // Every 5 seconds the scroll snaps to an end: content x below 0 goes to the left end,
         // otherwise to the right.
-        n += Time.deltaTime;
-        if (n >= invTime)
+        tick += Time.deltaTime;
+        if (tick >= invTime)
         {
-            n = 0;
+            tick = 0;
             if (scroll.content.localPosition.x < 0)
             {
                 scroll.horizontalNormalizedPosition = 0;

@@ -28,7 +28,7 @@ public class MainUI : UIBase
 	string left, right, correct;
 
     Coroutine ie;
-    Color color1;
+    Color limitWDColor;
 
     bool isCanGetLimit = false;//是否可以点击限时领取
 
@@ -48,7 +48,7 @@ public class MainUI : UIBase
 
     void Start()
     {
-        color1 = limitWDText.color;
+        limitWDColor = limitWDText.color;
         btnLeft.onClick.AddListener(OnLeft);
         btnRight.onClick.AddListener(OnRight);
         btnWD.onClick.AddListener(OnWD);
