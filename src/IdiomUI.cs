@@ -585,12 +585,6 @@ public class IdiomUI : MonoBehaviour
                 break;
             }
             oneArea.Add(a);
-            // Stops at a row edge: for a = 20, 19/10 is 1 and 20/10 is 2, so 20 is added and the
-            // scan ends. Columns need no such check because ±10 stays in one column.
-            if ((a-1)/10!=a/10)
-            {
-                break;
-            }
         }
         for (int i = 1; i < 4; i++)
         {
@@ -605,10 +599,6 @@ public class IdiomUI : MonoBehaviour
                 break;
             }
             oneArea.Add(a);
-            if ((a+1)/10!=a/10)
-            {
-                break;
-            }
         }
         if (oneArea.Count == 4)
         {
